@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum BattleState
+{
+    Passive,
+    TargetSelection,
+    WaitingForPlayerInput,
+    WaitingForOnGoingAction,
+    Count
+}

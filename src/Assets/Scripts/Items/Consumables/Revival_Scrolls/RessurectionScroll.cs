@@ -1,0 +1,65 @@
+using UnityEngine;
+using System.Collections;
+
+public class RessurectionScroll : Consumable
+{
+    public float healthGained = 0.5f;
+
+    public override void UseItemInInventory()
+    {
+        BaseUnit unit = InventoyPanelController.instance.unit;
+        
+        if(CanBeUsedOnUnit(unit))
+        {
+            SFXController.instance.HealingSound();
+            unit.IsDead = false;
+            unit.HP = (int)((unit.defaultHP + unit.BonusHP) * healthGained);
+            
+            InventoyPanelController.instance.consumableSlot.activeItem = null;
+            InventoyPanelController.instance.consumableSlot.hasActiveItem = false;
+            InventoyPanelController.instance.UpdateStatisticsForCurrentUnit();
+            
+            Destroy(this.gameObject);
+        }
+    }
+
+    public override void UseItemInBattle(BaseUnit unit)
+    {
+        if(CanBeUsedOnUnit(unit))
+        {
+            this.gameObject.SetActive(true);
+            StartCoroutine(UseItemInBattleAnim(unit));
+        }
+    }
+    
+    public IEnumerator UseItemInBattleAnim(BaseUnit unit)
+    {
+        SFXController.instance.HealingSound();
+        
+        BattleEffectsController.instance.DoAttackEffect(BattleEffectsController.instance.healingEffectPrefab, 
+                                                        unit.healEffectStartPosition, unit, false);
+        
+        yield return new WaitForSeconds(1f);
+        
+        unit.IsDead = false;
+        unit.HP = (int)((unit.defaultHP + unit.BonusHP) * healthGained);
+        BattleLogicController.Instance.SetActiveUnitOrder();
+        
+        InBattleConsumableSlot.instance.currentConsumable = null;
+        BattleLogicController.Instance.activeUnit.HasConsumable = false;
+        BattleLogicController.Instance.activeUnit.consumableSlot = null;
+        InBattleConsumableSlot.instance.UpdateConsumable();
+        
+        Destroy(this.gameObject);
+    }
+    
+    public override bool CanBeUsedOnUnit(BaseUnit unit)
+    {
+        if(unit.IsDead && unit.team == this.Owner.team)
+        {
+            return true;
+        }
+        
+        return false;
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Lockpick : BaseItem {
+    public int numLockpikcs = 1;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum MoveDirection
+{
+    TopLeft,
+    TopRight,
+    BottomRight,
+    BottomLeft,
+    Count
+}
