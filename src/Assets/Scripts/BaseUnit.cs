@@ -675,6 +675,28 @@ public class BaseUnit : MonoBehaviour
         cachedModelTransform.localScale = defaultScale;
     }
 
+    void OnMouseDown()
+    {
+        if (MapMovement.Instance.IsOnMapScreen)
+        {
+            return;
+        }
+
+        SelectedUnitDetailsController.instance.SelectNewUnit(this);
+
+        InBattleConsumableSlot consumableSlot = InBattleConsumableSlot.instance;
+        BattleLogicController battle = BattleLogicController.Instance;
+
+        if (consumableSlot.selected && consumableSlot.currentConsumable != null && consumableSlot.currentConsumable.CanBeUsedOnUnit(this))
+        {
+            consumableSlot.UseConsumable(this);
+        }
+        else if (battle.BattleLogicState == BattleState.WaitingForPlayerInput && battle.activeUnit.CanAttackUnit(this))
+        {
+            battle.teams[(int)Team.Player].targetSelected = this;
+        }
+    }
+
     public bool IsInFront()
     {
         if (unitPosition == UnitPosition.FrontBottom || unitPosition == UnitPosition.FrontTop)

@@ -4,6 +4,8 @@ public enum Team
 {
     Player1,
     Player2,
+    Player = Player1,
+    Enemy = Player2,
     Count
 }
 

@@ -249,6 +249,14 @@ public class BoardTile : MonoBehaviour {
         battleEncounterEvent.SetEventOnBoard();
     }
 
+    private void OnMouseDown()
+    {
+        if (MapMovement.Instance.IsOnMapScreen && !StaticsKeeper.SomethingIsShowing && PlayerController.instance.CanMove)
+        {
+            PlayerController.instance.MoveToTile(this);
+        }
+    }
+
     public bool HasAccessToTile(BoardTile tile)
     {
         if (tile.canMoveOn) return true;
