@@ -46,6 +46,7 @@ public class TrapEvent : Event
     {
         base.StartEvent();
         StaticsKeeper.trapEvent = true;
+        retreat = false;
       
         StartTrapEncounter();
     }
