@@ -2,6 +2,7 @@
 // its own; the game keeps static state, so tests run one at a time.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -59,6 +60,34 @@ public abstract class Game : IDisposable
             Press(picks[i + 1]);
         }
         Press("CloseTavern");
+    }
+
+    // Picks a winning or a losing card of the dealt ones.
+    protected void PickCard(bool win)
+    {
+        CardsController cards = TrapPanelController.instance.cardsController;
+        int index = cards.cards.FindIndex(c => c.isVictoryCard == win && c.button.image.enabled);
+        Press("Card" + (index + 1));
+    }
+
+    protected static string NameOf(BaseUnit unit)
+    {
+        return (unit.team == Team.Player ? "H-" : "E-") + Scene.positionNames[(int)unit.unitPosition];
+    }
+
+    // Taps the first unit the acting hero can reach, until the battle is over.
+    protected void FightUntilOver()
+    {
+        BattleLogicController battle = BattleLogicController.Instance;
+        for (int i = 0; i < 50 && !PostcombatPanelController.instance.isShowing; i++)
+        {
+            if (battle.BattleLogicState != BattleState.WaitingForPlayerInput)
+            {
+                Host.Wait(1);
+                continue;
+            }
+            Tap(NameOf(battle.teams.SelectMany(t => t.units).First(u => battle.activeUnit.CanAttackUnit(u))));
+        }
     }
 
     // Walks to a tile through the tiles given, tapping each.
