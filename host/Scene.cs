@@ -14,9 +14,9 @@ public static class Scene
     public static readonly string[] positionNames = { "BT", "BB", "FT", "FB" };
 
     static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
-    static readonly Dictionary<string, BaseUnit> heroes = new Dictionary<string, BaseUnit>();
-    static readonly Dictionary<string, BaseUnit> enemies = new Dictionary<string, BaseUnit>();
-    static readonly Dictionary<string, BaseItem> items = new Dictionary<string, BaseItem>();
+    public static readonly Dictionary<string, BaseUnit> heroes = new Dictionary<string, BaseUnit>();
+    public static readonly Dictionary<string, BaseUnit> enemies = new Dictionary<string, BaseUnit>();
+    public static readonly Dictionary<string, BaseItem> items = new Dictionary<string, BaseItem>();
 
     static Sprite Art(string name)
     {

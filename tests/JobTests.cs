@@ -223,6 +223,7 @@ public class JobTests : Game
         Press("Lockpick");
         PickCard(true);
         Press("Take1");
+        Press("Take2");
         Press("Done");
         Press("Party3");
         Press("Slot1");
@@ -239,6 +240,7 @@ public class JobTests : Game
         Assert.True(Tile(5, 9).wasRevealed);
         Assert.Equal(13, Hero("Boar").HP);
         Assert.Equal(5, Hero("Boar").Damage);
+        Assert.Equal("HealthPotion", Inventory.instance.invetorySlots[1].ownedItem.itemName);
         Assert.Equal(9, InventoyPanelController.lockpicks);
         Assert.Equal(3, TurnController.instance.CurrentTurn);
         Assert.Contains("[Party3]  portrait=Boar portrait  healthLabel: 13", Screen);
