@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components: Sprite, SpriteRenderer, TextMesh, Collider, AudioClip,
+// A plain stand-in for Unity's built-in components: Sprite, SpriteRenderer, TextMesh, Collider, AudioClip,
 // AudioSource, and the UI's Text, Image and Button (UnityEngine.UI). Nothing is drawn or heard;
 // the state is kept so the host can show it.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): the Transform shortcuts the project calls. Each tween moves its
+// A plain stand-in for DOTween (DG.Tweening): the Transform shortcuts the project calls. Each tween moves its
 // transform over its duration on the Engine's game clock and ends on its end value.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's object model: Object, GameObject, Component, Behaviour,
+// A plain stand-in for the Unity engine's object model: Object, GameObject, Component, Behaviour,
 // MonoBehaviour, Transform, coroutines and the frame loop. Nothing is drawn; the state is kept.
 // The host drives it with Engine.Frame / Engine.Run and hands clicks on with Engine.Click.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types and small services: Vector2, Vector3, Color, Mathf, Random,
+// A plain stand-in for Unity's value types and small services: Vector2, Vector3, Color, Mathf, Random,
 // Debug, PlayerPrefs, Application, QualitySettings and HeaderAttribute.
 using System;
 using System.Collections.Generic;
