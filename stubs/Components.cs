@@ -37,10 +37,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool isPlaying { get; private set; }
-        public int timesPlayed;
-
-        public void Play() { isPlaying = true; timesPlayed++; }
-        public void PlayOneShot(AudioClip oneShot) { timesPlayed++; }
+        public void Play() { isPlaying = true; }
+        public void PlayOneShot(AudioClip oneShot) { }
         public void Stop() { isPlaying = false; }
     }
 }

@@ -48,8 +48,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -178,8 +176,6 @@ namespace UnityEngine
             parentTransform = value;
             value.children.Add(this);
         }
-
-        public int childCount { get { return children.Count; } }
 
         public Transform Find(string childName) { return children.FirstOrDefault(c => !c.destroyed && c.name == childName); }
 

@@ -78,6 +78,8 @@ public class BattleRuleTests : Game
         Assert.Equal(4, wolf.HP);
         rat.TryAttackUnits(new[] { Hero("Boar") }.ToList());
         Assert.Equal(13, Hero("Boar").HP);
+        wolf.TryAttackUnits(new[] { Hero("Fox") }.ToList());
+        Assert.Equal(7, Hero("Fox").HP);
 
         Battle.teams[1].activeUnit = rat;
         Assert.Same(Hero("Fox"), Battle.teams[1].AutoSelectTarget());
