@@ -70,6 +70,15 @@ public abstract class Game : IDisposable
         Press("Card" + (index + 1));
     }
 
+    // Equips the bag slot's consumable on the shown hero and uses it from the sheet.
+    protected void UseFromSheet(string slot)
+    {
+        Press(slot);
+        Press("Consumable");
+        Press("Consumable");
+        Press("Consumable");
+    }
+
     protected static string NameOf(BaseUnit unit)
     {
         return (unit.team == Team.Player ? "H-" : "E-") + Scene.positionNames[(int)unit.unitPosition];

@@ -58,10 +58,7 @@ public class ItemRuleTests : Game
         StartLevel("Boar", "FT");
         Bag("CombatPotion");
         Press("Party3");
-        Press("Slot1");
-        Press("Consumable");
-        Press("Consumable");
-        Press("Consumable");
+        UseFromSheet("Slot1");
         Press("CloseInventory");
         Assert.Equal(4, Hero("Boar").Damage);
         Assert.Equal(4, Hero("Boar").Defense);
@@ -79,10 +76,7 @@ public class ItemRuleTests : Game
         Bag("ResurrectionScroll");
         Bag("KnowledgeTome");
         Press("Party3");
-        Press("Slot1");
-        Press("Consumable");
-        Press("Consumable");
-        Press("Consumable");
+        UseFromSheet("Slot1");
         Assert.True(Hero("Boar").HasConsumable);
 
         Hero("Boar").HP = 0;
@@ -91,10 +85,7 @@ public class ItemRuleTests : Game
         Assert.False(Hero("Boar").IsDead);
         Assert.Equal(7, Hero("Boar").HP);
 
-        Press("Slot2");
-        Press("Consumable");
-        Press("Consumable");
-        Press("Consumable");
+        UseFromSheet("Slot2");
         Assert.Equal(3, Hero("Boar").Skill);
         Assert.Equal(1, Hero("Boar").BonusSkill);
     }

@@ -196,10 +196,7 @@ public class JobTests : Game
         Press("Weapon");
         Assert.Equal(3, Hero("Boar").Damage);
 
-        Press("Slot2");
-        Press("Consumable");
-        Press("Consumable");
-        Press("Consumable");
+        UseFromSheet("Slot2");
         Assert.Equal(13, Hero("Boar").HP);
         Assert.False(Hero("Boar").HasConsumable);
 
