@@ -107,9 +107,11 @@ public static class Host
         return c == Color.green ? " (green)" : c == Color.red ? " (red)" : c.a < 1 ? " (dim)" : "";
     }
 
+    // A group with nothing of its own is shown as "name: what it holds".
     static void Describe(GameObject go, List<string> tokens)
     {
         if (!go.activeSelf) return;
+        int own = tokens.Count;
         Button button = go.GetComponent<Button>();
         if (button != null)
         {
@@ -128,7 +130,14 @@ public static class Host
         if (text != null && text.text != "") tokens.Add(go.name + ": " + text.text.Replace("\n", " / ") + Colour(text.color));
         BaseItem item = go.GetComponent<BaseItem>();
         if (item != null) tokens.Add("<" + item.itemName + ">");
+        bool group = tokens.Count == own;
         foreach (Transform child in go.transform) Describe(child.gameObject, tokens);
+        if (group && tokens.Count > own + 1)
+        {
+            string held = string.Join("  ", tokens.Skip(own));
+            tokens.RemoveRange(own, tokens.Count - own);
+            tokens.Add(go.name + ": " + held);
+        }
     }
 
     static void Section(StringBuilder screen, string title, GameObject group)

@@ -173,7 +173,7 @@ public static class Scene
         combat.statsBuffPrefab = Child(prefabs, "StatsBuff");
         combat.statsBuffPrefab.AddComponent<StatsBuffController>();
         Item<RessurectionScroll>("ResurrectionScroll", EquipType.Consumable, 3, null, "Brings a fallen hero back with half HP");
-        Item<KnowledgeTome>("KnowledgeTome", EquipType.Consumable, 4, null, "Skill +1");
+        Item<KnowledgeTome>("KnowledgeTome", EquipType.Consumable, 4, null, "Skill +1").canBeUsedInBattle = false;
         Item<Lockpick>("Lockpicks", EquipType.Count, 0, null, "Two lockpicks").numLockpikcs = 2;
     }
 
