@@ -51,10 +51,12 @@ public class EventRuleTests : Game
     }
 
     [Fact]
-    public void ALosingCardSpringsTheTrapOnTheLivingHeroes()
+    public void ALosingCardSpringsTheTrapOnTheLivingHeroesEvenAfterARetreat()
     {
         StartLevel("Deer", "FT", "Boar", "FB");
         Hero("Boar").HP = 0;
+        Walk("2,5");
+        Press("Retreat");
         Walk("2,5");
         Press("Disarm");
         PickCard(false);
