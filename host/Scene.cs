@@ -384,7 +384,7 @@ public static class Scene
         menu.continueButtons = Many(3, i => Press(Child(mainMenu, "Continue" + (i + 1), false), () => MainMenuManager.instance.ContinueBoardLevel(i)));
         menu.restartButtons = Many(3, i => Press(Child(mainMenu, "Restart" + (i + 1), false), () => MainMenuManager.instance.RestartBoardLvel(i)));
         foreach (Button button in menu.continueButtons.Concat(menu.restartButtons)) button.interactable = false;
-        Fill(menu, Child(game, "Music"));
+        Fill(menu, Child(game, "MapMusic"));
         MusicController music = Script<MusicController>(mainMenu, "Music", s => s.SwitchMusicState);
         music.musicImage = music.GetComponent<Image>();
         music.musicOn = Art("music on");

@@ -187,14 +187,14 @@ namespace UnityEngine
     public class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal readonly IEnumerator routine;
         internal float resumeTime;
         internal int resumeFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
     }
 
@@ -207,8 +207,8 @@ namespace UnityEngine
     // The game clock and frame loop that the host drives.
     public static class Engine
     {
-        public static float time;
-        public static int frame;
+        static float time;
+        static int frame;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Object> destroyQueue = new List<Object>();
         internal static List<DG.Tweening.Tweener> tweens = new List<DG.Tweening.Tweener>();
@@ -219,7 +219,7 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
 
         // Calls a message method (Awake, Start, OnMouseDown...) by name, public or private, as Unity does.
-        public static void SendMessage(Component component, string message)
+        static void SendMessage(Component component, string message)
         {
             Type type = component.GetType();
             if (!messages.TryGetValue((type, message), out MethodInfo method))
@@ -311,26 +311,10 @@ namespace UnityEngine
         // Runs a coroutine up to its next yield; stops it when its object is gone or inactive.
         internal static void Step(Coroutine coroutine)
         {
-            while (coroutine.stack.Count > 0)
-            {
-                if (coroutine.owner.destroyed || !coroutine.owner.gameObject.activeInHierarchy) return;
-                IEnumerator routine = coroutine.stack.Peek();
-                if (!routine.MoveNext())
-                {
-                    coroutine.stack.Pop();
-                    continue;
-                }
-                object current = routine.Current;
-                if (current is IEnumerator nested)
-                {
-                    coroutine.stack.Push(nested);
-                    continue;
-                }
-                coroutine.resumeFrame = frame + 1;
-                coroutine.resumeTime = current is WaitForSeconds wait ? time + wait.seconds : 0;
-                routines.Add(coroutine);
-                return;
-            }
+            if (coroutine.owner.destroyed || !coroutine.owner.gameObject.activeInHierarchy || !coroutine.routine.MoveNext()) return;
+            coroutine.resumeFrame = frame + 1;
+            coroutine.resumeTime = coroutine.routine.Current is WaitForSeconds wait ? time + wait.seconds : 0;
+            routines.Add(coroutine);
         }
 
         static void FlushDestroyed()
