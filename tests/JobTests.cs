@@ -76,6 +76,12 @@ public class JobTests : Game
         Press("FT");
         Press("FT");
         Assert.Contains("[Owl: Owl portrait]", Screen);
+        Press("Owl");
+        Press("FT");
+        Press("FT");
+        Press("Owl");
+        Assert.Contains("[Owl: Owl portrait]", Screen);
+        Assert.Contains("[FT: empty]", Screen);
         Press("CloseTavern");
 
         Assert.Equal(new[] { Hero("Boar"), null, null, null }, Party.partyUnits);
@@ -241,12 +247,18 @@ public class JobTests : Game
         Assert.Equal(9, InventoyPanelController.lockpicks);
         Assert.Equal(3, TurnController.instance.CurrentTurn);
         Assert.Contains("[Party3]  portrait=Boar portrait  healthLabel: 13", Screen);
+        Press("CloseLoot");
+        Press("Party3");
+        Press("Weapon");
+        Press("Weapon");
+        Assert.Equal(3, Hero("Boar").Damage);
     }
 
     [Fact]
     public void TheEndTileWinsTheLevelAndOpensTheNext()
     {
         StartLevel("Hawk", "FT");
+        Assert.Equal("Default", Tile(2, 23).transform.Find("Ground").GetComponent<SpriteRenderer>().sortingLayerName);
         Walk("5,2", "5,8", "5,14", "5,20", "5,23", "2,23");
         Assert.Contains("title: Won", Screen);
         Press("CloseEnd");

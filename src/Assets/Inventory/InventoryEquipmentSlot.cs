@@ -153,6 +153,7 @@ public class InventoryEquipmentSlot : MonoBehaviour
                 activeItem.gameObject.SetActive(false);
             }
             activeItem = item;
+            owner = item.Owner;
             activeItem.gameObject.SetActive(true);
             hasActiveItem = true;
         }

@@ -21,7 +21,7 @@ public class EndGameEvent : Event
             // SetLocalPosition
             eventTr.localPosition = Vector3.zero;
             // SetSortingLayer
-            SpriteRenderer[] eventSprRenderer = GetComponentsInChildren<SpriteRenderer>();
+            SpriteRenderer[] eventSprRenderer = eventVisual.GetComponentsInChildren<SpriteRenderer>();
 
             for (int i = 0; i < eventSprRenderer.Length; i++)
             {

@@ -207,11 +207,14 @@ public class TavernPanelController : MonoBehaviour {
             SelectUnit(null);
         }
         //Party UNIT SELECTION
-        else if (currentlySelectedUnit == null && currentlySelectedPartyUnit != null && unit.unit.GetType() == currentlySelectedPartyUnit.GetType()) {
+        else if (currentlySelectedUnit == null && currentlySelectedPartyUnit != null && unit.unit.GetType() == currentlySelectedPartyUnit.partyUnit.GetType()) {
                 //ADD FROM PARTY TO SELECTION
                 unit.ownedUnit = currentlySelectedPartyUnit.partyUnit;
                 unit.IsInParty = false;
                 currentlySelectedPartyUnit.partyUnit = null;
+                currentlySelectedPartyUnit.UpdateVisual();
+                currentlySelectedPartyUnit = null;
+                DeselectUnit();
         }
     }
 
