@@ -3,6 +3,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
+public enum BattleState
+{
+    Passive,
+    TargetSelection,
+    WaitingForPlayerInput,
+    WaitingForOnGoingAction,
+    Count
+}
+
 public class BattleLogicController : MonoBehaviour
 {
 

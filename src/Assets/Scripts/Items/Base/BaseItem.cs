@@ -1,5 +1,24 @@
 using UnityEngine;
 
+public enum EquipType
+{
+    Weapon,
+    Armor,
+    Consumable,
+    Count
+}
+
+public enum SkillName
+{
+    Spotting,
+    Smash,
+    Lockpicking,
+    Acrobatics,
+    ArcaneLore,
+    Healing,
+    Count
+}
+
 [System.Serializable]	
 public class BaseItem : MonoBehaviour
 {		
