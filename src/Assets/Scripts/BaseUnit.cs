@@ -150,7 +150,7 @@ public class BaseUnit : MonoBehaviour
     {
         get
         {
-            if (team == Team.Player1)
+            if (team == Team.Player)
             {
                 if (HP > 0)
                     return unitPortrait;
@@ -382,7 +382,7 @@ public class BaseUnit : MonoBehaviour
 
     protected virtual void Start()
     {
-        if (team == Team.Player2)
+        if (team == Team.Enemy)
         {
             cachedModelTransform.Rotate(0, 180, 0);
         }
@@ -550,7 +550,7 @@ public class BaseUnit : MonoBehaviour
 
     public virtual IEnumerator DoAttackAnim(List<BaseUnit> units)
     {
-        if (team == Team.Player2)
+        if (team == Team.Enemy)
         {
             yield return new WaitForSeconds(0.5f);
         }
@@ -559,7 +559,7 @@ public class BaseUnit : MonoBehaviour
 
         float xOffset = 0;
 
-        if (team == Team.Player1)
+        if (team == Team.Player)
         {
             xOffset = 75;
         }
@@ -907,7 +907,7 @@ public class Melee : BaseUnit
 
     public override IEnumerator DoAttackAnim(List<BaseUnit> units)
     {
-        if (team == Team.Player2)
+        if (team == Team.Enemy)
         {
             yield return new WaitForSeconds(0.5f);
         }
@@ -916,7 +916,7 @@ public class Melee : BaseUnit
 
         float xOffset = 0;
 
-        if (team == Team.Player1)
+        if (team == Team.Player)
         {
             xOffset = 75;
         }
@@ -933,7 +933,7 @@ public class Melee : BaseUnit
 
         for (int i = 0; i < units.Count; i++)
         {
-            BattleEffectsController.instance.DoAttackEffect(BattleEffectsController.instance.meleeEffectPrefab, units[i].meleeEffectStartPosition, units[i], units[i].team == Team.Player1);
+            BattleEffectsController.instance.DoAttackEffect(BattleEffectsController.instance.meleeEffectPrefab, units[i].meleeEffectStartPosition, units[i], units[i].team == Team.Player);
         }
 
         yield return new WaitForSeconds(0.15f);
@@ -980,7 +980,7 @@ public class Spellcaster : BaseUnit
 
     public override IEnumerator DoAttackAnim(List<BaseUnit> units)
     {
-        if (team == Team.Player2)
+        if (team == Team.Enemy)
         {
             yield return new WaitForSeconds(0.5f);
         }
@@ -989,7 +989,7 @@ public class Spellcaster : BaseUnit
 
         float xOffset = 0;
 
-        if (team == Team.Player1)
+        if (team == Team.Player)
         {
             xOffset = 75;
         }

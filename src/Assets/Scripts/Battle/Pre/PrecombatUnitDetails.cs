@@ -38,7 +38,7 @@ public class PrecombatUnitDetails : MonoBehaviour
 			unitPortrait.sprite = ownedUnit.UnitPortrait;
 			unitPortrait.gameObject.SetActive(true);
 
-			if (ownedUnit.team == Team.Player2)
+			if (ownedUnit.team == Team.Enemy)
 			{
 				unitHealth.text = ownedUnit.defaultHP.ToString();
 				unitDamage.text = ownedUnit.defaultDamage.ToString();

@@ -6,7 +6,7 @@ using DG.Tweening;
 public class Archer : BaseUnit {
 
     public override IEnumerator DoAttackAnim(List<BaseUnit> units) {
-        if (team == Team.Player2) {
+        if (team == Team.Enemy) {
             yield return new WaitForSeconds(0.5f);
         }
 
@@ -14,7 +14,7 @@ public class Archer : BaseUnit {
 
         float xOffset = 0;
 
-        if (team == Team.Player1) {
+        if (team == Team.Player) {
             xOffset = 75;
         }
         else {
@@ -28,7 +28,7 @@ public class Archer : BaseUnit {
         SFXController.instance.RangeAttackSound();
         //ATTACK EFFECT
         for (int i = 0; i < units.Count; i++) {
-            BattleEffectsController.instance.DoAttackEffect(BattleEffectsController.instance.rangeEffectPrefab, units[i].rangeEffectStartPosition, units[i], units[i].team == Team.Player1);
+            BattleEffectsController.instance.DoAttackEffect(BattleEffectsController.instance.rangeEffectPrefab, units[i].rangeEffectStartPosition, units[i], units[i].team == Team.Player);
         }
         yield return new WaitForSeconds(0.15f);
 
