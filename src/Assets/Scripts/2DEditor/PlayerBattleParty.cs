@@ -177,7 +177,7 @@ public class PlayerBattleParty : MonoBehaviour
         {
             partyUnits[choosenPosition].isInParty = false;
             partyUnits[choosenPosition].transform.position = offscreenPosition;
-            BattleLogicController.Instance.teams[0].units[(int)partyUnits[choosenPosition].unitPosition] = null;
+            BattleLogicController.Instance.teams[(int)Team.Player].units[(int)partyUnits[choosenPosition].unitPosition] = null;
             partyUnits[choosenPosition] = null;
         }
     }
@@ -187,6 +187,6 @@ public class PlayerBattleParty : MonoBehaviour
     /// </summary>
     public void SetUnitInBattle(BaseUnit unit, UnitPosition unitPosition)
     {
-        BattleLogicController.Instance.teams[0].AddNewUnit(unit.gameObject, unitPosition, false);
+        BattleLogicController.Instance.teams[(int)Team.Player].AddNewUnit(unit.gameObject, unitPosition, false);
     }
 }

@@ -16,7 +16,7 @@ public class TeamLogicController : MonoBehaviour
     public static bool isWaitingForTargetSelection = false;
 
     private void Awake() {
-        for (int i = 0; i < 4; i++){
+        for (int i = 0; i < (int)UnitPosition.Count; i++){
             units.Add(null);
         }
     }
@@ -158,25 +158,25 @@ public class TeamLogicController : MonoBehaviour
     }
 
     public bool HasUnitsFront(){
-        if((units[2] != null && !units[2].IsDead) || (units[3] != null && !units[3].IsDead))
+        if((units[(int)UnitPosition.FrontTop] != null && !units[(int)UnitPosition.FrontTop].IsDead) || (units[(int)UnitPosition.FrontBottom] != null && !units[(int)UnitPosition.FrontBottom].IsDead))
             return true;
         return false;
     }
 
     public bool HasUnitsBack(){
-        if((units[1] != null && !units[1].IsDead) || (units[0] != null && !units[0].IsDead))
+        if((units[(int)UnitPosition.BackBottom] != null && !units[(int)UnitPosition.BackBottom].IsDead) || (units[(int)UnitPosition.BackTop] != null && !units[(int)UnitPosition.BackTop].IsDead))
             return true;
         return false;
     }
 
     public bool HasUnitsTop(){
-        if((units[2] != null && !units[2].IsDead) || (units[0] != null && !units[0].IsDead))
+        if((units[(int)UnitPosition.FrontTop] != null && !units[(int)UnitPosition.FrontTop].IsDead) || (units[(int)UnitPosition.BackTop] != null && !units[(int)UnitPosition.BackTop].IsDead))
             return true;
         return false;
     }
 
     public bool HasUnitsBottom(){
-        if((units[1] != null && !units[1].IsDead) || (units[3] != null && !units[3].IsDead))
+        if((units[(int)UnitPosition.BackBottom] != null && !units[(int)UnitPosition.BackBottom].IsDead) || (units[(int)UnitPosition.FrontBottom] != null && !units[(int)UnitPosition.FrontBottom].IsDead))
             return true;
         return false;
     }

@@ -46,7 +46,7 @@ public class PostcombatSlot : MonoBehaviour
 		}
 		else
 		{
-			units = BattleLogicController.Instance.teams[1].units;
+			units = BattleLogicController.Instance.teams[(int)Team.Enemy].units;
 		}
 
 		bool hasUnit = false;

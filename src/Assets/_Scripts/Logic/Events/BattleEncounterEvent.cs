@@ -36,7 +36,7 @@ public class BattleEncounterEvent:Event
     {
         for(int i = 0;i < enemyUnits.Count;++i)
         {
-            BattleLogicController.Instance.teams[1].AddNewUnit(enemyUnits[i].gameObject, enemyUnitsPositions[i], true);
+            BattleLogicController.Instance.teams[(int)Team.Enemy].AddNewUnit(enemyUnits[i].gameObject, enemyUnitsPositions[i], true);
         }
         MapMovement.Instance.GoToBattleScreen();
     }
@@ -46,7 +46,7 @@ public class BattleEncounterEvent:Event
         if (!MapMovement.Instance.IsOnMapScreen)
         {
             MapMovement.Instance.GoToMapScreen();
-            BattleLogicController.Instance.teams[1].RemoveAllUnits();
+            BattleLogicController.Instance.teams[(int)Team.Enemy].RemoveAllUnits();
         }
         base.EndEvent();
     }
