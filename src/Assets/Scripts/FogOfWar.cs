@@ -157,24 +157,24 @@ public class FogOfWar : MonoBehaviour
         if(currentTile == null){
             return;
         }
-        int currentCol = GetCoordsFromTileName(currentTile)[0];
-        int currentRow = GetCoordsFromTileName(currentTile)[1];
+        int currentRow = GetCoordsFromTileName(currentTile)[0];
+        int currentCol = GetCoordsFromTileName(currentTile)[1];
 
         
         for (int i = -7-vision; i < 7+vision; i++)
         {
             for (int j = -7-vision; j < 7+vision; j++)
             {
-                if( currentCol -i >= 0 && currentRow - j >= 0 
-                    && currentCol - i < 50  && currentRow - j<25 
+                if( currentRow -i >= 0 && currentCol - j >= 0 
+                    && currentRow - i < 50  && currentCol - j<25 
                     && listOfTiles != null)
                 {
-                    BoardTile tileCompare = listOfTiles[(currentCol - i),(currentRow - j)];
-                    int colTile = GetCoordsFromTileName(tileCompare)[0];
-                    int rowTile = GetCoordsFromTileName(tileCompare)[1];
-                    int distance = Distance2D(currentCol, currentRow, colTile, rowTile);
+                    BoardTile tileCompare = listOfTiles[(currentRow - i),(currentCol - j)];
+                    int rowTile = GetCoordsFromTileName(tileCompare)[0];
+                    int colTile = GetCoordsFromTileName(tileCompare)[1];
+                    int distance = Distance2D(currentRow, currentCol, rowTile, colTile);
 
-                    Transform childTile = listOfTiles[currentCol-i, currentRow-j].transform;
+                    Transform childTile = listOfTiles[currentRow-i, currentCol-j].transform;
 
                     
                     if(distance < 7+vision)

@@ -86,7 +86,7 @@ public class ChestEvent : Event
         {
             ownerTile.eventType = EventType.Loot;
 
-            List<BaseItem> takenRewards = new List<BaseItem>();
+            List<BaseItem> leftovers = new List<BaseItem>();
       
             for (int i = 0; i < rewardPanel.rewardItems.Count; i++)
             {
@@ -96,14 +96,14 @@ public class ChestEvent : Event
                     {
                         if (ownerTile.itemRewards[j].itemName == rewardPanel.rewardItems[i].rewardItem.itemName)
                         {
-                            takenRewards.Add(ownerTile.itemRewards[j]);
+                            leftovers.Add(ownerTile.itemRewards[j]);
                             Destroy(rewardPanel.rewardItems[i].rewardItem.gameObject);
                         }
                     }
                 }
             }
            
-            ownerTile.itemRewards = takenRewards;
+            ownerTile.itemRewards = leftovers;
             ownerTile.numRewards = ownerTile.itemRewards.Count;
             ownerTile.randomRewards = false;
             ownerTile.wasChecked = false;

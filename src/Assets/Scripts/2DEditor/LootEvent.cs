@@ -83,7 +83,7 @@ public class LootEvent : Event
         {
             ownerTile.eventType = EventType.Loot;
 
-            List<BaseItem> takenRewards = new List<BaseItem>();
+            List<BaseItem> leftovers = new List<BaseItem>();
 
             for (int i = 0; i < rewardPanel.rewardItems.Count; i++)
             {
@@ -93,14 +93,14 @@ public class LootEvent : Event
                     {
                         if (ownerTile.itemRewards[j].itemName == rewardPanel.rewardItems[i].rewardItem.itemName)
                         {
-                            takenRewards.Add(ownerTile.itemRewards[j]);
+                            leftovers.Add(ownerTile.itemRewards[j]);
                             Destroy(rewardPanel.rewardItems[i].rewardItem.gameObject);
                         }
                     }
                 }
             }
 
-            ownerTile.itemRewards = takenRewards;
+            ownerTile.itemRewards = leftovers;
             ownerTile.numRewards = ownerTile.itemRewards.Count;
             ownerTile.randomRewards = false;
             ownerTile.wasChecked = false;

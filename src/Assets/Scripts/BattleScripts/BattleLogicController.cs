@@ -291,20 +291,20 @@ public class BattleLogicController : MonoBehaviour
     public BaseUnit NextFastestUnit() {
         BaseUnit fastestUnit = null;
         for(int team = 0; team < teams.Length; team++){
-            for(int unity = 0; unity < teams[team].units.Count; unity++){
-                if(teams[team].units[unity] == null || ((teams[team].team == Team.Player) && teams[team].units[unity].isInParty == false) || activeUnitsOrder.Contains(teams[team].units[unity]) || teams[team].units[unity].IsDead)
+            for(int unit = 0; unit < teams[team].units.Count; unit++){
+                if(teams[team].units[unit] == null || ((teams[team].team == Team.Player) && teams[team].units[unit].isInParty == false) || activeUnitsOrder.Contains(teams[team].units[unit]) || teams[team].units[unit].IsDead)
                     continue;
 
-                teams[team].units[unity].attackedThisTurn = false;
+                teams[team].units[unit].attackedThisTurn = false;
                 if(fastestUnit == null)
-                    fastestUnit = teams[team].units[unity];
-                else if(fastestUnit.Speed == teams[team].units[unity].Speed){
+                    fastestUnit = teams[team].units[unit];
+                else if(fastestUnit.Speed == teams[team].units[unit].Speed){
                     int winner = UnityEngine.Random.Range(0, 2);
                     if(winner == 1)
-                        fastestUnit = teams[team].units[unity];
+                        fastestUnit = teams[team].units[unit];
                 }
-                else if(fastestUnit.Speed < teams[team].units[unity].Speed){
-                    fastestUnit = teams[team].units[unity];
+                else if(fastestUnit.Speed < teams[team].units[unit].Speed){
+                    fastestUnit = teams[team].units[unit];
                 }
 
             }      

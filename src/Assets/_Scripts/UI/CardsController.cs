@@ -106,12 +106,12 @@ public class CardsController : MonoBehaviour
     }
     public void RearrangeCards(int numCards)
     {
-        float screenWidth = -40f;
+        float leftX = -40f;
         float rightX = 40f;
-        float distanceBetween = (rightX - screenWidth) / (numCards-1);
+        float distanceBetween = (rightX - leftX) / (numCards-1);
         for (int i = 0;i < numCards;++i)
         {
-            float xPos = screenWidth + (distanceBetween * i);
+            float xPos = leftX + (distanceBetween * i);
             float yPos = cards[i].cachedTransform.localPosition.y;
             float zPos = cards[i].cachedTransform.localPosition.z;
             cards[i].cachedTransform.localPosition = new Vector3(xPos, yPos, zPos);
