@@ -13,14 +13,12 @@ public class InventorySlot : MonoBehaviour
         {
             InventorySlot firstItemInventorySlot = item1.inventorySlot;
             InventorySlot secondItemInventorySlot = item2.inventorySlot;
-            BaseItem tempFirstItem = item1;
-            BaseItem tempSecondItem = item2;
 
             firstItemInventorySlot.UnequipItem();
             secondItemInventorySlot.UnequipItem();
 
-            firstItemInventorySlot.StoreItem(tempSecondItem);
-            secondItemInventorySlot.StoreItem(tempFirstItem);
+            firstItemInventorySlot.StoreItem(item2);
+            secondItemInventorySlot.StoreItem(item1);
         }
     }
 

@@ -23,7 +23,7 @@ public class BattleEffectsController : MonoBehaviour {
 
     public void DoAttackEffect (GameObject effectPrefab, Vector3 effectPosition, BaseUnit target, bool rotate) 
     {
-        GameObject effect = (GameObject) Instantiate (effectPrefab);
+        GameObject effect = Instantiate (effectPrefab);
         effect.transform.parent = target.transform;
         effect.transform.localPosition = effectPosition;
 
@@ -44,7 +44,7 @@ public class BattleEffectsController : MonoBehaviour {
     {
         DestroyActiveEffects();
 
-        GameObject effect = (GameObject) Instantiate (deathPuffEffectPrefab);
+        GameObject effect = Instantiate (deathPuffEffectPrefab);
         effect.transform.parent = target.transform;
         effect.transform.localPosition = effectPosition;
 

@@ -102,9 +102,8 @@ public class PlayerController : MonoBehaviour
 	}	
 	
 	private int GetDistanceToTargetTile(BoardTile thisTile, BoardTile targetTile){
-		BoardTile source = thisTile;
-		int fromX = getCoordsFromTileName(source)[0];
-		int fromY = getCoordsFromTileName(source)[1];		
+		int fromX = getCoordsFromTileName(thisTile)[0];
+		int fromY = getCoordsFromTileName(thisTile)[1];		
 		int toX = getCoordsFromTileName(targetTile)[0];
 		int toY = getCoordsFromTileName(targetTile)[1];
 		int hScore = Distance2D(fromX, fromY, toX, toY);

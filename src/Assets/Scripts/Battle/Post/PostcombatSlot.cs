@@ -38,7 +38,7 @@ public class PostcombatSlot : MonoBehaviour
 
 	public void SetUnit()
 	{
-		List<BaseUnit> units = new List<BaseUnit>();
+		List<BaseUnit> units;
 
 		if (team == Team.Player)
 		{

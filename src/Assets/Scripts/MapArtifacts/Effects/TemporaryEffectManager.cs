@@ -58,7 +58,7 @@ public class TemporaryEffectManager : MonoBehaviour
 	public void AddBattleEffect(int bonusHP, int bonusDamage, 
 				int bonusAttack, int bonusDefense, int bonusSpeed, int duration)
 	{
-		GameObject go = (GameObject)Instantiate(tempEffectPrefab);
+		GameObject go = Instantiate(tempEffectPrefab);
 		TemporaryEffect tempEffect = go.GetComponent<TemporaryEffect>();
 		activeBattleEffects.Add(tempEffect);
 		tempEffect.bonusHP = bonusHP;

@@ -166,7 +166,7 @@ public class BoardTile : MonoBehaviour {
         boardTile.hasEvent = true;
         boardTile.wasChecked = false;
 
-        EndGameEvent endGameEvent = boardTile.gameObject.AddComponent(typeof(EndGameEvent)) as EndGameEvent;
+        EndGameEvent endGameEvent = boardTile.gameObject.AddComponent<EndGameEvent>();
         endGameEvent.eventVisualPrefabs = boardTile.endGameVisuals;
         endGameEvent.ownerTile = boardTile;
         boardTile.boardEvent = endGameEvent;
@@ -177,7 +177,7 @@ public class BoardTile : MonoBehaviour {
         boardTile.hasEvent = true;
         boardTile.wasChecked = false;
 
-        TavernEvent tavernEvent = boardTile.gameObject.AddComponent(typeof(TavernEvent)) as TavernEvent;
+        TavernEvent tavernEvent = boardTile.gameObject.AddComponent<TavernEvent>();
         tavernEvent.eventVisualPrefabs = boardTile.tavernVisuals;
         tavernEvent.ownerTile = boardTile;
         boardTile.boardEvent = tavernEvent;
@@ -191,7 +191,7 @@ public class BoardTile : MonoBehaviour {
             boardTile.hasEvent = true;
             boardTile.wasChecked = false;
 
-            ChestEvent chestEvent = boardTile.gameObject.AddComponent(typeof(ChestEvent)) as ChestEvent;
+            ChestEvent chestEvent = boardTile.gameObject.AddComponent<ChestEvent>();
             chestEvent.eventVisualPrefabs = boardTile.chestVisuals;
             chestEvent.ownerTile = boardTile;
             boardTile.boardEvent = chestEvent;
@@ -208,7 +208,7 @@ public class BoardTile : MonoBehaviour {
             boardTile.hasEvent = true;
             boardTile.wasChecked = false;
 
-            TrapEvent trapEvent = boardTile.gameObject.AddComponent(typeof(TrapEvent)) as TrapEvent;
+            TrapEvent trapEvent = boardTile.gameObject.AddComponent<TrapEvent>();
             if (boardTile.trapType == TrapType.Normal)
             {
                 trapEvent.eventVisualPrefabs = boardTile.normalTrapVisuals;
@@ -229,7 +229,7 @@ public class BoardTile : MonoBehaviour {
             boardTile.hasEvent = true;
             boardTile.wasChecked = false;
 
-            LootEvent lootEvent = boardTile.gameObject.AddComponent(typeof(LootEvent)) as LootEvent;
+            LootEvent lootEvent = boardTile.gameObject.AddComponent<LootEvent>();
             lootEvent.eventVisualPrefabs = boardTile.lootVisuals;
             lootEvent.ownerTile = boardTile;
             boardTile.boardEvent = lootEvent;
@@ -241,7 +241,7 @@ public class BoardTile : MonoBehaviour {
         boardTile.hasEvent = true;
         boardTile.wasChecked = false;
 
-        BattleEncounterEvent battleEncounterEvent = boardTile.gameObject.AddComponent(typeof(BattleEncounterEvent)) as BattleEncounterEvent;
+        BattleEncounterEvent battleEncounterEvent = boardTile.gameObject.AddComponent<BattleEncounterEvent>();
         battleEncounterEvent.enemyUnits = boardTile.enemyUnits;
         battleEncounterEvent.enemyUnitsPositions = boardTile.enemyUnitsPosition;
         battleEncounterEvent.ownerTile = boardTile;

@@ -13,7 +13,7 @@ public class CombatPotion : Consumable {
         {
             SFXController.instance.HealingSound();
 
-            GameObject go = Instantiate(statsBuffPrefab) as GameObject;
+            GameObject go = Instantiate(statsBuffPrefab);
             StatsBuffController buff = go.GetComponent<StatsBuffController>();
             buff.bonusDamage = bonusDamage;
             buff.bonusAttack = bonusAttack;
@@ -48,7 +48,7 @@ public class CombatPotion : Consumable {
 
         yield return new WaitForSeconds(1f);
 
-        GameObject go = Instantiate(statsBuffPrefab) as GameObject;
+        GameObject go = Instantiate(statsBuffPrefab);
         StatsBuffController buff = go.GetComponent<StatsBuffController>();
         buff.bonusDamage = bonusDamage;
         buff.bonusAttack = bonusAttack;
