@@ -157,8 +157,8 @@ public class FogOfWar : MonoBehaviour
         if(currentTile == null){
             return;
         }
-        int currentRow = GetCoordsFromTileName(currentTile)[0];
-        int currentCol = GetCoordsFromTileName(currentTile)[1];
+        int currentRow = GetTileCoords(currentTile)[0];
+        int currentCol = GetTileCoords(currentTile)[1];
 
         
         for (int i = -7-vision; i < 7+vision; i++)
@@ -170,8 +170,8 @@ public class FogOfWar : MonoBehaviour
                     && listOfTiles != null)
                 {
                     BoardTile tileCompare = listOfTiles[(currentRow - i),(currentCol - j)];
-                    int rowTile = GetCoordsFromTileName(tileCompare)[0];
-                    int colTile = GetCoordsFromTileName(tileCompare)[1];
+                    int rowTile = GetTileCoords(tileCompare)[0];
+                    int colTile = GetTileCoords(tileCompare)[1];
                     int distance = Distance2D(currentRow, currentCol, rowTile, colTile);
 
                     Transform childTile = listOfTiles[currentRow-i, currentCol-j].transform;
@@ -238,7 +238,7 @@ public class FogOfWar : MonoBehaviour
         }
     }
 
-    protected int[] GetCoordsFromTileName(BoardTile targetTile){
+    protected int[] GetTileCoords(BoardTile targetTile){
         int[] coords = new int[2];
         coords[0] = targetTile.row;
         coords[1] = targetTile.col;

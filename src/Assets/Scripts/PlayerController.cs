@@ -102,10 +102,10 @@ public class PlayerController : MonoBehaviour
 	}	
 	
 	private int GetDistanceToTargetTile(BoardTile thisTile, BoardTile targetTile){
-		int fromX = getCoordsFromTileName(thisTile)[0];
-		int fromY = getCoordsFromTileName(thisTile)[1];		
-		int toX = getCoordsFromTileName(targetTile)[0];
-		int toY = getCoordsFromTileName(targetTile)[1];
+		int fromX = getTileCoords(thisTile)[0];
+		int fromY = getTileCoords(thisTile)[1];		
+		int toX = getTileCoords(targetTile)[0];
+		int toY = getTileCoords(targetTile)[1];
 		int hScore = Distance2D(fromX, fromY, toX, toY);
 
 		return hScore;
@@ -265,7 +265,7 @@ public class PlayerController : MonoBehaviour
 	{	
 	}
 	
-	private int[] getCoordsFromTileName(BoardTile targetTile)
+	private int[] getTileCoords(BoardTile targetTile)
 	{
 		int[] retVal = new int[2];
 		retVal[0] = targetTile.row;

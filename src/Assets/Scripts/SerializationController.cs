@@ -28,19 +28,19 @@ public class SerializationController
 		if (infoManager != null)
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream fileInfo = null;
+			FileStream fileStream = null;
 			
 			if(File.Exists(Application.persistentDataPath + "/" + fileName + fileExtension))
 			{
 				File.Delete(Application.persistentDataPath + "/" + fileName + fileExtension);
 			}
 			
-			fileInfo = File.Create(Application.persistentDataPath + "/" + fileName + fileExtension);
+			fileStream = File.Create(Application.persistentDataPath + "/" + fileName + fileExtension);
 
-			if (fileInfo != null)
+			if (fileStream != null)
 			{
-				bf.Serialize(fileInfo, infoManager.boardInfo);
-				fileInfo.Close();
+				bf.Serialize(fileStream, infoManager.boardInfo);
+				fileStream.Close();
 			}
 		}
 	}
@@ -57,10 +57,10 @@ public class SerializationController
 			if (File.Exists(Application.persistentDataPath + "/" + fileName + fileExtension))
 			{
 				BinaryFormatter bf = new BinaryFormatter();
-				FileStream fileInfo = File.Open(Application.persistentDataPath + "/" + fileName + fileExtension, FileMode.Open);
+				FileStream fileStream = File.Open(Application.persistentDataPath + "/" + fileName + fileExtension, FileMode.Open);
 
-				infoManager.boardInfo = (List<BoardInfo>)bf.Deserialize(fileInfo);
-				fileInfo.Close();
+				infoManager.boardInfo = (List<BoardInfo>)bf.Deserialize(fileStream);
+				fileStream.Close();
 			}
 		}
 	}

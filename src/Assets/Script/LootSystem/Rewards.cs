@@ -54,8 +54,8 @@ public class Rewards : MonoBehaviour
 
             for (int i = 0; i < numRewards && i < rewards.Count; i++)
             {
-                BaseItem sprObject = Instantiate(rewards[i]);
-                rewardItems[i].SetItem(sprObject);
+                BaseItem item = Instantiate(rewards[i]);
+                rewardItems[i].SetItem(item);
             }
         }
     }
