@@ -39,7 +39,7 @@ public class CardsController : MonoBehaviour
         int numVictoryCardsTemp = numVictoryCards;
         int numLoseCardsTemp = numLoseCards;
         int cardsToHide = cards.Count;
-        int cardsShowing = 5;
+        int cardsShowing = cards.Count;
         for (int i = 0; i < cards.Count; ++i)
         {
             if(StaticsKeeper.chestEvent)
