@@ -48,6 +48,8 @@ public abstract class Game : IDisposable
     protected static PlayerBattleParty Party { get { return PlayerBattleParty.Instance; } }
     protected static PlayerController Player { get { return PlayerController.instance; } }
     protected static BoardTile Tile(int row, int col) { return Board.Instance.boardTiles[row, col]; }
+    // Gives the tile a second reward of the same name as the one at index.
+    protected static void DoubleReward(BoardTile tile, int index) { tile.itemRewards.Add(tile.itemRewards[index]); tile.numRewards++; }
     protected static BaseUnit Hero(string name) { return Party.heroes.Find(h => h.unitName == name); }
 
     // Level 1, with a party picked in the start tavern: hero name, then position (BT, BB, FT, FB).

@@ -131,6 +131,7 @@ public class JobTests : Game
     public void AChestIsLockpickedAndItsRewardsTaken()
     {
         StartLevel("Fox", "FT");
+        DoubleReward(Tile(2, 9), 1);
         Walk("5,2", "5,6", "5,9", "2,9");
         Assert.Contains("Count: Lockpicks: 10", Screen);
         Press("Lockpick");
@@ -145,20 +146,21 @@ public class JobTests : Game
 
         BoardTile chest = Tile(2, 9);
         Assert.Equal(EventType.Loot, chest.eventType);
-        Assert.Equal(new[] { "HealthPotion" }, chest.itemRewards.Select(i => i.itemName));
+        Assert.Equal(new[] { "HealthPotion", "HealthPotion" }, chest.itemRewards.Select(i => i.itemName));
     }
 
     [Fact]
     public void LootIsTakenAndTheRestLeftOnTheTile()
     {
         StartLevel("Fox", "FT");
+        DoubleReward(Tile(4, 12), 2);
         Walk("5,2", "5,6", "5,10", "4,12");
         Assert.Contains("<ResurrectionScroll>", Screen);
         Press("Take2");
         Press("CloseLoot");
 
         Assert.Equal("KnowledgeTome", Inventory.instance.invetorySlots[0].ownedItem.itemName);
-        Assert.Equal(new[] { "ResurrectionScroll", "Bow" }, Tile(4, 12).itemRewards.Select(i => i.itemName));
+        Assert.Equal(new[] { "ResurrectionScroll", "Bow", "Bow" }, Tile(4, 12).itemRewards.Select(i => i.itemName));
         Assert.IsType<LootEvent>(Tile(4, 12).boardEvent);
     }
 
@@ -166,6 +168,7 @@ public class JobTests : Game
     public void ABattleIsFoughtAndWon()
     {
         StartLevel("Boar", "FT", "Fox", "BT", "Hawk", "FB");
+        DoubleReward(Tile(2, 14), 1);
         Walk("5,2", "5,6", "5,10", "5,13", "3,13", "2,14");
         Assert.Contains("unitPortrait=Wolf portrait", Screen);
         Press("Fight");
@@ -178,6 +181,7 @@ public class JobTests : Game
         Press("CloseResults");
         Assert.True(MapMovement.Instance.IsOnMapScreen);
         Assert.Equal(EventType.Loot, Tile(2, 14).eventType);
+        Assert.Equal(new[] { "HealthPotion", "HealthPotion" }, Tile(2, 14).itemRewards.Select(i => i.itemName));
     }
 
     [Fact]

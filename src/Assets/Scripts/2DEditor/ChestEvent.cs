@@ -98,6 +98,7 @@ public class ChestEvent : Event
                         {
                             leftovers.Add(ownerTile.itemRewards[j]);
                             Destroy(rewardPanel.rewardItems[i].rewardItem.gameObject);
+                            break;
                         }
                     }
                 }

@@ -95,6 +95,7 @@ public class LootEvent : Event
                         {
                             leftovers.Add(ownerTile.itemRewards[j]);
                             Destroy(rewardPanel.rewardItems[i].rewardItem.gameObject);
+                            break;
                         }
                     }
                 }

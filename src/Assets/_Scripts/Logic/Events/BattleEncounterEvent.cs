@@ -77,6 +77,7 @@ public class BattleEncounterEvent:Event
                         {
                             leftovers.Add(ownerTile.itemRewards[j]);
                             GameObject.Destroy(rewards.rewardItems[i].rewardItem.gameObject);
+                            break;
                         }
                     }
                 }
